@@ -319,6 +319,13 @@ namespace test
 		{
 			PABCSystem.PABCSystem.BinaryFileInit(ref test.InputFile);
 		}
+		
+		public static void Main()
+		{
+			test.InitializeRuntime();
+			test.InitializeInputFile();
+			test.LoadAndProcessBmp();
+		}
 	};
 	
 	public class TestMarkerAttribute : System.Attribute
