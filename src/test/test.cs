@@ -124,7 +124,7 @@ namespace test
 		
 		/// <summary>
 		/// Writes the saved header and then patches the size fields, because the collage changes
-		/// width, height and image size.
+		/// the file size, width, height and image size.
 		/// </summary>
 		public static void SaveToFile(byte[] pixels, string Filename)
 		{
@@ -136,8 +136,10 @@ namespace test
 			{
 				PABCSystem.PABCSystem.Write(binfile, new object[] { BMPHeader[n] });
 			}
-			// Offsets 18, 22 and 34 are the width, height and image-size fields that
-			// LoadAndProcessBmp reads back.
+			// Offset 2 is the file-size field; offsets 18, 22 and 34 are the width, height and
+			// image-size fields that LoadAndProcessBmp reads back.
+			PABCSystem.PABCSystem.Seek(binfile, 2L);
+			PABCSystem.PABCSystem.Write(binfile, new object[] { (uint)(BMP.BMP.pixelsOffset + pixels.Length) });
 			PABCSystem.PABCSystem.Seek(binfile, 18L);
 			PABCSystem.PABCSystem.Write(binfile, new object[] { BMP.BMP.width });
 			PABCSystem.PABCSystem.Seek(binfile, 22L);
@@ -173,6 +175,7 @@ namespace test
 			if (BMP.BMP.typeNum != 19778 && BMP.BMP.typeNum != 16973)
 			{
 				PABCSystem.PABCSystem.Writeln(@"This is not BMP file! Fail");
+				PABCSystem.PABCSystem.Close(test.InputFile);
 				return;
 			}
 			PABCSystem.PABCSystem.Seek(test.InputFile, 10L);
@@ -186,12 +189,16 @@ namespace test
 			if (!(BMP.BMP.bitCount == 24))
 			{
 				PABCSystem.PABCSystem.Writeln(@"Only BMP-24");
+				PABCSystem.PABCSystem.Close(test.InputFile);
 				return;
 			}
 			PABCSystem.PABCSystem.Seek(test.InputFile, 34L);
 			BMP.BMP.sizeimage = (uint)PABCSystem.PABCSystem.BinaryFileRead(ref test.InputFile, typeof(uint));
-			// The buffer is sized from the header's image-size field, which must include the row
-			// padding.
+			// The buffer is sized from the header's image-size field, which includes the row
+			// padding; an uncompressed file may hold zero there, and then the size of the padded
+			// rows is taken.
+			if (BMP.BMP.sizeimage == 0)
+				BMP.BMP.sizeimage = (BMP.BMP.width * 3u + BMP.BMP.width % 4u) * BMP.BMP.height;
 			pixelsRawArray = new byte[BMP.BMP.sizeimage];
 			PABCSystem.PABCSystem.Seek(test.InputFile, (long)BMP.BMP.pixelsOffset);
 			for (int k = 0; k < BMP.BMP.sizeimage; k++)
@@ -229,6 +236,10 @@ namespace test
 					PABCSystem.PABCSystem.Read(ref g);
 					PABCSystem.PABCSystem.Readln();
 				}
+				catch (EndOfStreamException)
+				{
+					return;
+				}
 				catch (Exception)
 				{
 					PABCSystem.PABCSystem.Writeln(@"This is an invalid value! Try again.");
@@ -241,6 +252,10 @@ namespace test
 				{
 					PABCSystem.PABCSystem.Read(ref n);
 					PABCSystem.PABCSystem.Readln();
+				}
+				catch (EndOfStreamException)
+				{
+					return;
 				}
 				catch (Exception)
 				{
@@ -256,6 +271,10 @@ namespace test
 					PABCSystem.PABCSystem.Read(ref p);
 					PABCSystem.PABCSystem.Readln();
 				}
+				catch (EndOfStreamException)
+				{
+					return;
+				}
 				catch (Exception)
 				{
 					PABCSystem.PABCSystem.Writeln(@"This is an invalid value! Try again.");
@@ -268,6 +287,10 @@ namespace test
 				{
 					PABCSystem.PABCSystem.Read(ref i);
 					PABCSystem.PABCSystem.Readln();
+				}
+				catch (EndOfStreamException)
+				{
+					return;
 				}
 				catch (Exception)
 				{
