@@ -48,78 +48,6 @@ namespace test
 		
 		public static PABCSystem.BinaryFile InputFile;
 		
-		public static object[] WriteBuffer01 = default(object[]);
-		
-		public static object[] WriteBuffer02 = default(object[]);
-		
-		public static object[] WriteBuffer03 = default(object[]);
-		
-		public static object[] WriteBuffer04 = default(object[]);
-		
-		public static object[] WriteBuffer05 = default(object[]);
-		
-		public static object[] WriteBuffer06 = default(object[]);
-		
-		public static object[] WriteBuffer07 = default(object[]);
-		
-		public static object[] WriteBuffer08 = default(object[]);
-		
-		public static object[] WriteBuffer09 = default(object[]);
-		
-		public static object[] ConsoleLineArgs = default(object[]);
-		
-		public static object[] WriteBuffer10 = default(object[]);
-		
-		public static object[] WriteBuffer11 = default(object[]);
-		
-		public static object[] WriteBuffer12 = default(object[]);
-		
-		public static object[] WriteBuffer13 = default(object[]);
-		
-		public static object[] WriteBuffer14 = default(object[]);
-		
-		public static object[] WriteBuffer15 = default(object[]);
-		
-		public static object[] WriteBuffer16 = default(object[]);
-		
-		public static object[] WriteBuffer17 = default(object[]);
-		
-		public static object[] WriteBuffer18 = default(object[]);
-		
-		public static object[] WriteBuffer19 = default(object[]);
-		
-		public static object[] WriteBuffer20 = default(object[]);
-		
-		public static object[] WriteBuffer21 = default(object[]);
-		
-		public static object[] WriteBuffer22 = default(object[]);
-		
-		public static object[] WriteBuffer23 = default(object[]);
-		
-		public static object[] WriteBuffer24 = default(object[]);
-		
-		public static object[] WriteBuffer25 = default(object[]);
-		
-		public static object[] WriteBuffer26 = default(object[]);
-		
-		public static object[] WriteBuffer27 = default(object[]);
-		
-		public static object[] WriteBuffer28 = default(object[]);
-		
-		public static object[] WriteBuffer29 = default(object[]);
-		
-		public static object[] WriteBuffer30 = default(object[]);
-		
-		public static object[] WriteBuffer31 = default(object[]);
-		
-		public static object[] WriteBuffer32 = default(object[]);
-		
-		public static object[] WriteBuffer33 = default(object[]);
-		
-		public static object[] WriteBuffer34 = default(object[]);
-		
-		public static object[] WriteBuffer35 = default(object[]);
-		
 		public static bool IsInitialized = false;
 		
 		/// <summary>
@@ -215,13 +143,12 @@ namespace test
 			// This is the padding count the BMP helpers use; it matches the 4-byte row alignment
 			// only because each pixel is 3 bytes.
 			BMP.BMP.additional = (int)(BMP.BMP.width % 4u);
-			test.ConsoleLineArgs = new object[] {
+			PABCSystem.PABCSystem.Writeln(new object[] {
 			@"Width = ",
 			BMP.BMP.width,
 			@" | Height = ",
 			BMP.BMP.height
-			};
-			PABCSystem.PABCSystem.Writeln(test.ConsoleLineArgs);
+			});
 			// Every effect gets its own copy, because GetGlassNoise changes the rows it is given.
 			test.orig = BMP.BMP.BuildPixels(pixelsRawArray);
 			test.glassPixels = BMP.BMP.BuildPixels(pixelsRawArray);
