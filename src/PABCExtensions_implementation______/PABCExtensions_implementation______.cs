@@ -11,7 +11,7 @@ namespace PABCExtensions_implementation______
 		/// <summary>
 		/// This is called once from test.InitializeRuntime and has nothing to set up.
 		/// </summary>
-		public static void al()
+		public static void Initialize()
 		{
 		}
 	};

@@ -11,7 +11,7 @@ namespace PABCSystem_implementation______
 		/// <summary>
 		/// This is called once from test.InitializeRuntime and sets up the console input and output.
 		/// </summary>
-		public static void aj()
+		public static void Initialize()
 		{
 			PABCSystem.PABCSystem.CurrentIOSystem = new PABCSystem.IOStandardSystem();
 		}

@@ -259,9 +259,9 @@ namespace test
 			// keeps them to a single call.
 			PABCSystem.PABCSystem.__CONFIG__.Add("locale", "ru");
 			PABCSystem.PABCSystem.__CONFIG__.Add("full_locale", "ru-RU");
-			PABCSystem_implementation______.PABCSystem_implementation______.aj();
-			PABCExtensions_implementation______.PABCExtensions_implementation______.al();
-			BMP_implementation______.BMP_implementation______.am();
+			PABCSystem_implementation______.PABCSystem_implementation______.Initialize();
+			PABCExtensions_implementation______.PABCExtensions_implementation______.Initialize();
+			BMP_implementation______.BMP_implementation______.Initialize();
 			NoiseFunc_implementation______.NoiseFunc_implementation______.Initialize();
 		}
 		
