@@ -86,10 +86,10 @@ namespace test
 		
 		public static void LoadAndProcessBmp()
 		{
-			var n = default(int);
-			var p = default(int);
-			var g = default(int);
-			var i = default(int);
+			var waveCoefficient = default(int);
+			var randomWaveCoefficient = default(int);
+			var glassCoefficient = default(int);
+			var blurDivision = default(int);
 			#region
 			if (!PABCSystem.PABCSystem.FileExists(test.SOURCE))
 			{
@@ -160,7 +160,7 @@ namespace test
 			{
 				try
 				{
-					PABCSystem.PABCSystem.Read(ref g);
+					PABCSystem.PABCSystem.Read(ref glassCoefficient);
 					PABCSystem.PABCSystem.Readln();
 				}
 				catch (EndOfStreamException)
@@ -171,13 +171,13 @@ namespace test
 				{
 					PABCSystem.PABCSystem.Writeln(@"This is an invalid value! Try again.");
 				}
-			} while (g == 0);
+			} while (glassCoefficient == 0);
 			PABCSystem.PABCSystem.Write(@"Enter wave coefficient: ");
 			do
 			{
 				try
 				{
-					PABCSystem.PABCSystem.Read(ref n);
+					PABCSystem.PABCSystem.Read(ref waveCoefficient);
 					PABCSystem.PABCSystem.Readln();
 				}
 				catch (EndOfStreamException)
@@ -188,14 +188,14 @@ namespace test
 				{
 					PABCSystem.PABCSystem.Writeln(@"This is an invalid value! Try again.");
 				}
-			} while (n == 0);
+			} while (waveCoefficient == 0);
 			// This value is read but none of the effects below uses it.
 			PABCSystem.PABCSystem.Write(@"Enter randomWave coefficient: ");
 			do
 			{
 				try
 				{
-					PABCSystem.PABCSystem.Read(ref p);
+					PABCSystem.PABCSystem.Read(ref randomWaveCoefficient);
 					PABCSystem.PABCSystem.Readln();
 				}
 				catch (EndOfStreamException)
@@ -206,13 +206,13 @@ namespace test
 				{
 					PABCSystem.PABCSystem.Writeln(@"This is an invalid value! Try again.");
 				}
-			} while (p == 0);
+			} while (randomWaveCoefficient == 0);
 			PABCSystem.PABCSystem.Write(@"Enter blur division: ");
 			do
 			{
 				try
 				{
-					PABCSystem.PABCSystem.Read(ref i);
+					PABCSystem.PABCSystem.Read(ref blurDivision);
 					PABCSystem.PABCSystem.Readln();
 				}
 				catch (EndOfStreamException)
@@ -223,14 +223,14 @@ namespace test
 				{
 					PABCSystem.PABCSystem.Writeln(@"This is an invalid value(default: 16)! Try again.");
 				}
-			} while (i == 0);
-			test.GlassNoisePixels = NoiseFunc.NoiseFunc.GetGlassNoise(test.glassPixels, g);
+			} while (blurDivision == 0);
+			test.GlassNoisePixels = NoiseFunc.NoiseFunc.GetGlassNoise(test.glassPixels, glassCoefficient);
 			pixelsRawArray = BMP.BMP.SavePixels(test.GlassNoisePixels);
 			test.SaveToFile(pixelsRawArray, test.FIRST);
-			test.wave = NoiseFunc.NoiseFunc.GetWaveNoise(test.wavePixels, n);
+			test.wave = NoiseFunc.NoiseFunc.GetWaveNoise(test.wavePixels, waveCoefficient);
 			pixelsRawArray = BMP.BMP.SavePixels(test.wave);
 			test.SaveToFile(pixelsRawArray, test.SECOND);
-			test.blur = NoiseFunc.NoiseFunc.GetBlur(test.blurPixels, i);
+			test.blur = NoiseFunc.NoiseFunc.GetBlur(test.blurPixels, blurDivision);
 			pixelsRawArray = BMP.BMP.SavePixels(test.blur);
 			test.SaveToFile(pixelsRawArray, test.THIRD);
 			// The collage must be built before width and height are doubled, because the effects
