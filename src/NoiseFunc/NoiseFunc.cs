@@ -14,8 +14,8 @@ public class NoiseFunc
     /// </summary>
     public static List<List<Pixel>> GetGlassNoise (List<List<Pixel>> pixels, int GlassMultiplex)  {
         PABCSystem.PABCSystem.Randomize();
-        var b = default(uint);
-        var f = default(uint);
+        var partnerRow = default(uint);
+        var partnerColumn = default(uint);
         // This copies only the outer list, so the rows and Pixel objects are shared and the swaps
         // below change the caller's pixels as well.
         List<List<Pixel>> pns = new List<List<Pixel>>(pixels);
@@ -29,22 +29,22 @@ public class NoiseFunc
             {
                 // A negative coefficient makes the sum negative, and the uint cast then wraps to a
                 // huge value that fails as an index.
-                b = (uint)(n + PABCSystem.PABCSystem.Random(1, 2) * GlassMultiplex);
-                f = (uint)(p + PABCSystem.PABCSystem.Random(1, 2) * GlassMultiplex);
+                partnerRow = (uint)(n + PABCSystem.PABCSystem.Random(1, 2) * GlassMultiplex);
+                partnerColumn = (uint)(p + PABCSystem.PABCSystem.Random(1, 2) * GlassMultiplex);
                 // Partners beyond the last row or column throw, and the empty catch leaves that
                 // pixel unswapped.
                 try {
                     // The old colour is copied into a new Pixel first, because the partner's
                     // values overwrite pns[n][p] before they are written back.
                     pix = new Pixel(pns[n][p].Red, pns[n][p].Green, pns[n][p].Blue);
-                    pns[n][p].SetRed(pns[(int)b][(int)f].Red);
-                    pns[(int)b][(int)f].SetRed(pix.Red);
+                    pns[n][p].SetRed(pns[(int)partnerRow][(int)partnerColumn].Red);
+                    pns[(int)partnerRow][(int)partnerColumn].SetRed(pix.Red);
                     
-                    pns[n][p].SetGreen(pns[(int)b][(int)f].Green);
-                    pns[(int)b][(int)f].SetGreen(pix.Green);
+                    pns[n][p].SetGreen(pns[(int)partnerRow][(int)partnerColumn].Green);
+                    pns[(int)partnerRow][(int)partnerColumn].SetGreen(pix.Green);
                     
-                    pns[n][p].SetBlue(pns[(int)b][(int)f].Blue);
-                    pns[(int)b][(int)f].SetBlue(pix.Blue);
+                    pns[n][p].SetBlue(pns[(int)partnerRow][(int)partnerColumn].Blue);
+                    pns[(int)partnerRow][(int)partnerColumn].SetBlue(pix.Blue);
                 }
                 catch (Exception)
                 {
@@ -57,8 +57,8 @@ public class NoiseFunc
        }
 
     public static List<List<Pixel>> GetWaveNoise(List<List<Pixel>> pixels, int amplitude) {
-        var b = default(uint);
-        var f = default(uint);
+        var targetRow = default(uint);
+        var targetColumn = default(uint);
         // wns and pns hold the same fresh black rows, so any target a shifted pixel never lands on
         // stays black.
         List<List<Pixel>> wns = new List<List<Pixel>>();
@@ -81,13 +81,13 @@ public class NoiseFunc
             {
                 // The row shift repeats every 30 columns; with amplitude 5, column 7.5 shifts by
                 // Floor(5 * 1) = 5 rows, and columns 15 to 30 shift up to 5 rows upward.
-                b = (uint)n + (uint)PABCSystem.PABCSystem.Floor(amplitude * PABCSystem.PABCSystem.Sin(2 * PABCSystem.PABCSystem.Pi * p /30));
-                f = (uint)p ;
+                targetRow = (uint)n + (uint)PABCSystem.PABCSystem.Floor(amplitude * PABCSystem.PABCSystem.Sin(2 * PABCSystem.PABCSystem.Pi * p /30));
+                targetColumn = (uint)p;
                 // Rows shifted above the top or below the bottom throw and are dropped here.
                 try {
-                    wns[(int)b][(int)f].Red = pixels[n][p].Red;
-                    wns[(int)b][(int)f].Green = pixels[n][p].Green;
-                    wns[(int)b][(int)f].Blue = pixels[n][p].Blue;
+                    wns[(int)targetRow][(int)targetColumn].Red = pixels[n][p].Red;
+                    wns[(int)targetRow][(int)targetColumn].Green = pixels[n][p].Green;
+                    wns[(int)targetRow][(int)targetColumn].Blue = pixels[n][p].Blue;
                 }
                 catch (Exception)
                 {
