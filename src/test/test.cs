@@ -76,7 +76,7 @@ namespace test
 			PABCSystem.PABCSystem.Write(binfile, new object[] { BMP.BMP.sizeimage });
 			// The pixel data starts at the offset read from the source, since the whole source
 			// header up to it is reused.
-			PABCSystem.PABCSystem.Seek(binfile, (long)BMP.BMP.pixelsOffset);
+			PABCSystem.PABCSystem.Seek(binfile, BMP.BMP.pixelsOffset);
 			for (int j = 0; j < pixels.Length; j++)
 			{
 				PABCSystem.PABCSystem.Write(binfile, new object[] { pixels[j] });
@@ -128,7 +128,7 @@ namespace test
 			if (BMP.BMP.sizeimage == 0)
 				BMP.BMP.sizeimage = (BMP.BMP.width * 3u + BMP.BMP.width % 4u) * BMP.BMP.height;
 			pixelsRawArray = new byte[BMP.BMP.sizeimage];
-			PABCSystem.PABCSystem.Seek(test.InputFile, (long)BMP.BMP.pixelsOffset);
+			PABCSystem.PABCSystem.Seek(test.InputFile, BMP.BMP.pixelsOffset);
 			for (int k = 0; k < BMP.BMP.sizeimage; k++)
 			{
 				pixelsRawArray[k] = (byte)PABCSystem.PABCSystem.BinaryFileRead(ref test.InputFile, typeof(byte));
