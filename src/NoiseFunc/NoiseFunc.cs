@@ -8,11 +8,11 @@ namespace NoiseFunc {
 public class NoiseFunc     
 {        
     /// <summary>
-    /// Swaps each pixel with one GlassMultiplex or 2*GlassMultiplex rows below and columns to the
+    /// Swaps each pixel with one glassCoefficient or 2*glassCoefficient rows below and columns to the
     /// right; with Random(1, 2) inclusive, a factor of 3 at (10, 10) picks a partner at row 13 or
     /// 16 and column 13 or 16.
     /// </summary>
-    public static List<List<Pixel>> GetGlassNoise (List<List<Pixel>> pixels, int GlassMultiplex)  {
+    public static List<List<Pixel>> GetGlassNoise (List<List<Pixel>> pixels, int glassCoefficient)  {
         PABCSystem.PABCSystem.Randomize();
         var partnerRow = default(uint);
         var partnerColumn = default(uint);
@@ -29,8 +29,8 @@ public class NoiseFunc
             {
                 // A negative coefficient makes the sum negative, and the uint cast then wraps to a
                 // huge value that fails as an index.
-                partnerRow = (uint)(n + PABCSystem.PABCSystem.Random(1, 2) * GlassMultiplex);
-                partnerColumn = (uint)(p + PABCSystem.PABCSystem.Random(1, 2) * GlassMultiplex);
+                partnerRow = (uint)(n + PABCSystem.PABCSystem.Random(1, 2) * glassCoefficient);
+                partnerColumn = (uint)(p + PABCSystem.PABCSystem.Random(1, 2) * glassCoefficient);
                 // Partners beyond the last row or column throw, and the empty catch leaves that
                 // pixel unswapped.
                 try {
